@@ -1,0 +1,69 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace Dormouse.Syrilio.Grammaton
+{
+
+	public class GroupCollection : IEnumerable<Literal>, IReadOnlyCollection<Literal>
+	{
+		#region Internal
+
+		private HashSet<Literal> mGroups;
+		public int Count { get { return mGroups.Count; } }
+
+		#endregion
+
+		#region Instance
+
+		private Literal g = new Literal("ditto");
+
+		/// <summary>
+		/// Keeps the caller's set without copying it, so later changes to that set show through
+		/// this read-only view.
+		/// </summary>
+		internal GroupCollection(HashSet<Literal> groups)
+		{
+			mGroups = groups;
+		}
+
+		public bool Has(string value)
+		{
+			g.Value = value;
+			return Has (g);
+		}
+
+		public bool Has(Literal group)
+		{
+			return mGroups.Contains (group);
+		}
+
+		#endregion
+
+		#region Interfaces implementation
+		// IEnumerable<Literal> Implementation
+		public IEnumerator<Literal> GetEnumerator() {return mGroups.GetEnumerator ();}
+		IEnumerator IEnumerable.GetEnumerator() {return mGroups.GetEnumerator ();}
+
+		/// <summary>
+		/// HashSet does not override Equals, so two collections match only when they wrap the same
+		/// set instance.
+		/// </summary>
+		public override bool Equals(object obj) 
+		{
+			if ( this == obj )
+				return true;
+			GroupCollection g = obj as GroupCollection;
+			if (g != null)
+				return mGroups.Equals (g.mGroups);
+			return false;
+		}
+		#endregion
+
+		public override int GetHashCode()
+		{
+			return mGroups.GetHashCode ();
+		}
+
+	}
+}
