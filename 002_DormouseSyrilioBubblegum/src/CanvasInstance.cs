@@ -102,7 +102,7 @@ namespace Dormouse.Syrilio.Bubblegum
             }
 
             // A parent always has a lower index, so its combined transform is already computed by
-            // the time its child is reached. The local matrix is on the right, so with XNA row
+            // the time its child is reached. The local matrix is on the left, so with XNA row
             // vectors it applies before the parent's.
             for (int i = 0; i < mNumGroups; i++)
             {
@@ -112,7 +112,7 @@ namespace Dormouse.Syrilio.Bubblegum
                 {
                     parent = mTransforms[p.Value];
                 }
-                mTransforms[i] = parent * mGroupTransforms[i];
+                mTransforms[i] = mGroupTransforms[i] * parent;
             }
         }
 

@@ -23,16 +23,15 @@ namespace Dormouse.Syrilio.Bubblegum
         public override void Prepare(int steps, MeshBuilder builder)
         {
             // Reserves steps + 3 points, one per sample the loop below emits, with the last sample
-            // at t of about 1.
+            // at exactly t = 1.
             builder.Reserve(steps + 3);
         }
         public override void Materialize(Vector2 previous, int steps, MeshBuilder builder)
         {
-            // For example, with steps = 1, t = 0.25 and samples at 0.25, 0.5, 0.75 and 1. Float
-            // accumulation can yield one sample more or fewer, in which case Add throws.
-            float t = 1.0f / (steps + 3);
-            for (float i = t; i < 1.0f + t; i += t)
+            // For example, with steps = 1, the samples are at t = 0.25, 0.5, 0.75 and 1.
+            for (int k = 1; k <= steps + 3; k++)
             {
+                float i = (float)k / (steps + 3);
                 float ii = 1.0f - i;
 
                 // Create cubic Bézier function

@@ -24,9 +24,9 @@ namespace Dormouse.Syrilio.Bubblegum
         }
         public override void Materialize(Vector2 previous, int steps, MeshBuilder builder)
         {
-            float t = 1.0f / (steps + 2);
-            for (float i = t; i < 1.0f + t; i += t)
+            for (int k = 1; k <= steps + 2; k++)
             {
+                float i = (float)k / (steps + 2);
                 // Uses de Casteljau's method: interpolate along both legs, then between those two
                 // points.
                 var va = (Anchor - previous) * i + previous;

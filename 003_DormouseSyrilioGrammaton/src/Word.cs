@@ -35,6 +35,11 @@ namespace Dormouse.Syrilio.Grammaton
 			mRating = rating;
 		}
 
+		public void AddGroup(Literal group)
+		{
+			mGroups.Add(group);
+		}
+
 		public bool IsGroup(Literal group)
 		{
 			return Groups.Has (group);

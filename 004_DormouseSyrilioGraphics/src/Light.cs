@@ -28,7 +28,7 @@ namespace Dormouse.Syrilio.Graphics
             get { return mRadius; }
             set
             {
-                if (mRadius < 0)
+                if (value < 0)
                 {
                     throw new ArgumentOutOfRangeException("Radius must be greater than or equal to zero.", "value");
                 }
@@ -41,7 +41,7 @@ namespace Dormouse.Syrilio.Graphics
             get { return mPower; }
             set
             {
-                if (mPower < 0)
+                if (value < 0)
                 {
                     throw new ArgumentOutOfRangeException("Power must be greater than or equal to zero.", "value");
                 }

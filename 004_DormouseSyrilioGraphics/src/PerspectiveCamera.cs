@@ -54,7 +54,7 @@ namespace Dormouse.Syrilio.Graphics
             get { return mFieldOfView; }
             set
             {
-                if (mFieldOfView < 0 || mFieldOfView > Math.PI)
+                if (value < 0 || value > Math.PI)
                 {
                     throw new ArgumentOutOfRangeException("Field of view must be between 0 degrees and 180 degrees inclusive.");
                 }
@@ -135,7 +135,7 @@ namespace Dormouse.Syrilio.Graphics
             get { return mDistance; }
             set
             {
-                if (mDistance < 0)
+                if (value < 0)
                 {
                     throw new ArgumentOutOfRangeException("Distance must be greater than or equal to zero.");
                 }
@@ -152,9 +152,9 @@ namespace Dormouse.Syrilio.Graphics
                 
                 return Vector3.Normalize(new Vector3
                 {
-                    X = (float)(Math.Cos(hrot) * Math.Cos(vrot)),
-                    Y = (float)(Math.Sin(hrot)),
-                    Z = (float)(Math.Cos(hrot) * Math.Sin(vrot))
+                    X = (float)(Math.Cos(vrot) * Math.Cos(hrot)),
+                    Y = (float)(Math.Sin(vrot)),
+                    Z = (float)(Math.Cos(vrot) * Math.Sin(hrot))
                 });
             }
         }
@@ -170,9 +170,9 @@ namespace Dormouse.Syrilio.Graphics
 
                 return Vector3.Normalize(new Vector3
                 {
-                    X = (float)(Math.Cos(hrot) * Math.Cos(vrot)),
+                    X = (float)(Math.Cos(vrot) * Math.Cos(hrot)),
                     Y = 0.0f,
-                    Z = (float)(Math.Cos(hrot) * Math.Sin(vrot))
+                    Z = (float)(Math.Cos(vrot) * Math.Sin(hrot))
                 });
             }
         }

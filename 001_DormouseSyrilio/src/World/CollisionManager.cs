@@ -132,6 +132,7 @@ namespace Dormouse.Syrilio.World
 			JVector origin = new JVector(ray.Position.X, ray.Position.Y, ray.Position.Z);
 			JVector velocity = new JVector(ray.Direction.X, ray.Direction.Y, ray.Direction.Z) * length;
 
+			int count = hits.Count;
 			RaycastCallback Callback = (RigidBody body, JVector normal, float mu) =>
 			{
 				Vector3 pos = ray.Position + ray.Direction * mu * length;
@@ -145,8 +146,8 @@ namespace Dormouse.Syrilio.World
 			RigidBody outBody;
 			JVector outNormal;
 			float outFraction;
-			bool result = mCollisionSystem.Raycast(origin, velocity, Callback, out outBody, out outNormal, out outFraction);
-			return result;
+			mCollisionSystem.Raycast(origin, velocity, Callback, out outBody, out outNormal, out outFraction);
+			return hits.Count > count;
 		}
 	}
 }

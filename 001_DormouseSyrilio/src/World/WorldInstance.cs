@@ -173,6 +173,7 @@ namespace Dormouse.Syrilio.World
 
         private void UnloadSector(Sector sector, bool removed)
         {
+            mSectors.Remove(sector);
             if (removed)
                 mValidSectors.Remove(sector.ID);
         }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Dormouse.Syrilio.Bubblegum;
-using Dormouse.Syrilio.Bubblegum.Math;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

@@ -70,7 +70,7 @@ namespace Dormouse.Syrilio.Graphics.Scene
             float angle = MathHelper.ToDegrees(angleRad) - 45;
 
             float feather;
-            if (light.Radius == float.PositiveInfinity || light.Radius == float.PositiveInfinity)
+            if (light.Radius == float.PositiveInfinity || light.Power == float.PositiveInfinity)
             {
                 feather = 0;
             }
@@ -109,7 +109,7 @@ namespace Dormouse.Syrilio.Graphics.Scene
                 }
                 else if (angle > 45 - 45.0f / 4.0f)
                 {
-                    float percent = MathHelper.Min((angle - 32.75f) / 11.25f, 1);
+                    float percent = MathHelper.Min((angle - 33.75f) / 11.25f, 1);
                     leftAlpha = percent;
                     rightAlpha = 0;
                 }

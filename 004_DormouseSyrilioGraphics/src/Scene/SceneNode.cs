@@ -93,7 +93,7 @@ namespace Dormouse.Syrilio.Graphics.Scene
                 // Recomputed on every access by walking up the parent chain.
                 if (Parent != null)
                 {
-                    return Parent.WorldTransform * LocalTransform;
+                    return LocalTransform * Parent.WorldTransform;
                 }
                 else
                 {

@@ -46,26 +46,25 @@ namespace Dormouse.Syrilio.Graphics.Shapes
             mIndices = new uint[Math.Max(points.Length - 1, 0) * steps * 6];
 
             uint vi = 0;
-            for (int i = 0; i < points.Length - 1; i++)
+            for (int i = 0; i < points.Length; i++)
             {
                 Vector3 p1 = points[i];
-                Vector3 p2 = points[i + 1];
+                Vector3 p2 = points[Math.Min(i + 1, points.Length - 1)];
+                Vector3 p0 = points[Math.Max(i - 1, 0)];
                 
-                // The ring's plane comes from the point's direction from the origin and from the
-                // segment direction.
-                Vector3 normal1 = Vector3.Normalize(p1);
-                Vector3 normal2 = Vector3.Cross(Vector3.Normalize(p1 - p2), normal1);
+                // The ring lies across the line's direction at this point, spanned by two unit
+                // axes perpendicular to it and to each other.
+                Vector3 direction = Vector3.Normalize(p2 - p0);
+                Vector3 normal1 = Vector3.Normalize(Vector3.Cross(direction, Math.Abs(direction.Y) < 0.9f ? Vector3.UnitY : Vector3.UnitX));
+                Vector3 normal2 = Vector3.Cross(direction, normal1);
                 for (int j = 0; j < steps; j++)
                 {
-                    float theta = MathHelper.Pi * (-0.5f * (j - 1f) / steps);
+                    float theta = MathHelper.TwoPi * j / steps;
                     float c = (float)Math.Cos(theta);
                     float s = (float)Math.Sin(theta);
 
-                    Vector3 displacement = new Vector3(c, 0, s) * thickness;
-
-
                     mVertices[vi].Color = color;
-                    mVertices[vi++].Position = p1 + displacement * normal1 + displacement * normal2;
+                    mVertices[vi++].Position = p1 + (c * normal1 + s * normal2) * thickness;
                 }
             }
 

@@ -28,7 +28,7 @@ namespace Dormouse.Syrilio.Graphics.Shapes
         /// Each call allocates larger arrays and copies the old data; new indices are offset by the
         /// previous vertex count, so with 8 existing vertices the new shape's index 0 becomes 8.
         /// </summary>
-        private void Add(Shape shape, Matrix transform)
+        public void Add(Shape shape, Matrix transform)
         {
             VertexPositionColor[] newVertices = new VertexPositionColor[VertexCount + shape.VertexCount];
             uint[] newIndices = new uint[IndexCount + shape.IndexCount];

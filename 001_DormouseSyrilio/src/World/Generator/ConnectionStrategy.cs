@@ -48,9 +48,8 @@ namespace Dormouse.Syrilio.World.Generator
             get { return mStepCount; }
             set
             {
-                // This checks the current value and not the new one, so zero or a negative value
-                // can still be stored; StepCount - 1 is used as a divisor below.
-                if (mStepCount <= 0)
+                // StepCount - 1 is used as a divisor below.
+                if (value <= 0)
                     throw new SyrilioException<ArgumentOutOfRangeException>("Syrilio.World.Generator.SConnectionStrategy.StepCount", "Step count (current: {0}) must be greater than zero; got {1}.", mStepCount, value);
                 mStepCount = value;
             }

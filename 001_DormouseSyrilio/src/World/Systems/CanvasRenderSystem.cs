@@ -1,6 +1,5 @@
 using Dormouse.Syrilio.Bubblegum;
 using Dormouse.Syrilio.Terrain;
-using Dormouse.Syrilio.Utility;
 using Dormouse.Syrilio.World.Components;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

@@ -1,4 +1,3 @@
-using Dormouse.Syrilio.Axis;
 using Dormouse.Syrilio.Terrain;
 using Dormouse.Syrilio.World.Components;
 using Microsoft.Xna.Framework;
@@ -62,11 +61,14 @@ namespace Dormouse.Syrilio.World.Systems
                 Resolve();
             }
 
-            // Remove shapes that no longer exist
-            foreach (KeyValuePair<Puppet, CollisionShape> pair in mShapes)
+            // Remove the shapes of puppets that are no longer on the stage
+            foreach (KeyValuePair<Puppet, CollisionShape> pair in oldShapes)
             {
-                if (!mShapes.ContainsKey(pair.Key))
+                if (!stage.Contains(pair.Key))
+                {
                     pair.Value.Disconnect();
+                    mShapes.Remove(pair.Key);
+                }
             }
         }
 
@@ -140,6 +142,15 @@ namespace Dormouse.Syrilio.World.Systems
                 float forcesSum = moveA.Force + moveB.Force;
                 float forceRatioA = moveA.Force / forcesSum;
                 float forceRatioB = moveB.Force / forcesSum;
+
+                // The normal points from a to b. Each puppet moves by the other's share of the
+                // penetration, so the stronger one moves less.
+                TransformComponent transformA = puppetA.GetComponent<TransformComponent>();
+                TransformComponent transformB = puppetB.GetComponent<TransformComponent>();
+                transformA.Translation -= normal * delta * forceRatioB;
+                transformB.Translation += normal * delta * forceRatioA;
+                shapeA.Position = transformA.Translation;
+                shapeB.Position = transformB.Translation;
             }
         }
 

@@ -1,0 +1,13 @@
+namespace Dormouse.Syrilio
+{
+	public static class Program
+	{
+		public static void Main()
+		{
+			using (var game = new SyrilioGame())
+			{
+				game.Run();
+			}
+		}
+	}
+}

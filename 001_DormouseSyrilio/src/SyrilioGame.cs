@@ -1,0 +1,115 @@
+using Dormouse.Syrilio.Bubblegum;
+using Dormouse.Syrilio.Graphics;
+using Dormouse.Syrilio.Terrain;
+using Dormouse.Syrilio.World;
+using Dormouse.Syrilio.World.Components;
+using Dormouse.Syrilio.World.Puppets;
+using Dormouse.Syrilio.World.Systems;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Dormouse.Syrilio
+{
+	/// <summary>
+	/// The game: one scene with a flat terrain, two lights and the player's puppet, the camera
+	/// following the player.
+	/// </summary>
+	public class SyrilioGame : Game
+	{
+		private GraphicsDeviceManager mGraphics;
+		private Scene mScene;
+		private Puppet mPlayer;
+
+		public SyrilioGame()
+		{
+			mGraphics = new GraphicsDeviceManager(this);
+			Content.RootDirectory = "Content";
+		}
+
+		protected override void LoadContent()
+		{
+			mScene = new Scene(new WorldInstance(64, 8), this);
+			mScene.AddUpdateSystem(new MovementUpdateSystem(mScene));
+			mScene.AddUpdateSystem(new MovementDirectionUpdateSystem());
+			mScene.AddUpdateSystem(new SkeletonUpdateSystem());
+			mScene.AddRenderSystem(new LitCanvasRenderSystem(mScene));
+			mScene.AddRenderSystem(new CanvasRenderSystem(mScene));
+
+			// Placeholder terrain texture: a checker of two greens.
+			var texture = new Texture2D(GraphicsDevice, 64, 64);
+			var texels = new Color[64 * 64];
+			for (int i = 0; i < texels.Length; ++i)
+				texels[i] = ((i % 64) / 32 + i / 64 / 32) % 2 == 0 ? Color.ForestGreen : Color.DarkOliveGreen;
+			texture.SetData(texels);
+			mScene.AddTerrain(new FlatTerrainMesh(32, 32, 32), new Vector3(-512, 0, -512), texture);
+
+			mScene.Lights.Add(new Light(new Vector3(-120, 40, 60), 400, Color.Orange));
+			mScene.Lights.Add(new Light(new Vector3(140, 60, -80), 400, Color.LightSkyBlue));
+
+			mPlayer = new Puppet(new PlayerPuppetMaster());
+			mPlayer.AddComponent<CanvasInstanceResourceComponent>().Canvas = CreatePlaceholderCanvas();
+			mScene.Stage.Add(mPlayer);
+
+			mScene.Camera.HorizontalRotation = -MathHelper.PiOver2;
+			mScene.Camera.VerticalRotation = -0.3f;
+			mScene.Camera.Distance = 160;
+		}
+
+		/// <summary>
+		/// Placeholder art for the player: a body with a shaded left and right side, in front
+		/// and, turned half a turn about Y, in back, so it shows when the puppet faces left.
+		/// </summary>
+		private Canvas CreatePlaceholderCanvas()
+		{
+			var body = new Path();
+			body.MoveTo(new Vector2(-128, 0));
+			body.LineTo(new Vector2(128, 0));
+			body.CubicTo(new Vector2(160, 256), new Vector2(96, 384), new Vector2(0, 384));
+			body.CubicTo(new Vector2(-96, 384), new Vector2(-160, 256), new Vector2(-128, 0));
+			body.Close();
+			var half = new Path();
+			half.MoveTo(new Vector2(0, 16));
+			half.LineTo(new Vector2(112, 16));
+			half.QuadraticTo(new Vector2(128, 300), new Vector2(0, 360));
+			half.Close();
+			var eye = new Path();
+			eye.MoveTo(new Vector2(40, 260));
+			eye.LineTo(new Vector2(80, 260));
+			eye.LineTo(new Vector2(80, 300));
+			eye.LineTo(new Vector2(40, 300));
+			eye.Close();
+
+			var bodyMesh = body.Fill(Winding.NonZero, Color.SaddleBrown, 8);
+			var lightMesh = half.Fill(Winding.NonZero, new Color(255, 230, 180), 8);
+			var eyeMesh = eye.Fill(Winding.NonZero, Color.Black, 0);
+			var mirror = Matrix.CreateScale(-1, 1, 1);
+
+			var canvas = new Canvas(GraphicsDevice, 0, 0);
+			int root = canvas.AddGroup("root");
+			foreach (var side in new[] { "front", "back" })
+			{
+				var turn = side == "back" ? Matrix.CreateRotationY(MathHelper.Pi) : Matrix.Identity;
+				int group = canvas.AddGroup("root." + side, root);
+				canvas.AddPath(group, turn, bodyMesh);
+				canvas.AddPath(canvas.AddGroup("root." + side + ".light-left", group), mirror * turn, lightMesh);
+				canvas.AddPath(canvas.AddGroup("root." + side + ".light-right", group), turn, lightMesh);
+				canvas.AddPath(group, turn, eyeMesh);
+			}
+			return canvas;
+		}
+
+		protected override void Update(GameTime gameTime)
+		{
+			mScene.Update(gameTime);
+			mScene.Camera.Position = mPlayer.GetComponent<TransformComponent>().Translation + Vector3.UnitY * 24;
+			base.Update(gameTime);
+		}
+
+		protected override void Draw(GameTime gameTime)
+		{
+			GraphicsDevice.Clear(Color.CornflowerBlue);
+			mScene.Draw(gameTime);
+			base.Draw(gameTime);
+		}
+	}
+}

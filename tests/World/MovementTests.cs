@@ -1,0 +1,81 @@
+using Dormouse.Syrilio.Terrain;
+using Dormouse.Syrilio.World;
+using Dormouse.Syrilio.World.Components;
+using Dormouse.Syrilio.World.Puppets;
+using Dormouse.Syrilio.World.Systems;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Xunit;
+
+namespace Dormouse.Syrilio.Tests.World
+{
+	public class MovementTests
+	{
+		/// <summary>
+		/// A scene over a flat terrain from -128 to 128 on X and Z, moving its puppets.
+		/// </summary>
+		private static Scene CreateScene(Game game)
+		{
+			var scene = new Scene(new WorldInstance(8, 8), game);
+			scene.AddTerrain(new FlatTerrainMesh(8, 8, 32), new Vector3(-128, 0, -128), new Texture2D(game.GraphicsDevice, 2, 2));
+			scene.AddUpdateSystem(new MovementUpdateSystem(scene));
+			return scene;
+		}
+
+		private static Puppet AddPuppet(Scene scene, Vector3 position, TestStick stick)
+		{
+			var puppet = new Puppet(new PlayerPuppetMaster { MovementStick = stick });
+			puppet.GetComponent<TransformComponent>().Translation = position;
+			scene.Stage.Add(puppet);
+			return puppet;
+		}
+
+		[Fact]
+		public void PuppetsWalkOnTheGroundAndStopAtItsEdge()
+		{
+			Gpu.Run(game =>
+			{
+				var scene = CreateScene(game);
+				var stick = new TestStick { Direction = Vector2.UnitX };
+				var transform = AddPuppet(scene, new Vector3(60, 1, 0), stick).GetComponent<TransformComponent>();
+
+				scene.Update(PuppetTests.Frame);
+				scene.Update(PuppetTests.Frame);
+				Assert.InRange(transform.Translation.X, 61f, 80f);
+				Assert.Equal(1f, transform.Translation.Y, 3);
+
+				for (int i = 0; i < 20; ++i)
+				{
+					scene.Update(PuppetTests.Frame);
+				}
+				// No ground past the terrain's edge, so the puppet goes no further.
+				Assert.InRange(transform.Translation.X, 100f, 128f);
+			});
+		}
+
+		[Fact]
+		public void PuppetsPushEachOtherByTheirForce()
+		{
+			Gpu.Run(game =>
+			{
+				var scene = CreateScene(game);
+				var still = new TestStick();
+				var weak = AddPuppet(scene, new Vector3(0, 1, 0), still);
+				var strong = AddPuppet(scene, new Vector3(40, 1, 0), still);
+				strong.GetComponent<MovementComponent>().Force = 3;
+
+				scene.Update(PuppetTests.Frame);
+
+				// Radii of 24 overlap by 8: the weak one takes three quarters of it.
+				Assert.Equal(-6f, weak.GetComponent<TransformComponent>().Translation.X, 1);
+				Assert.Equal(42f, strong.GetComponent<TransformComponent>().Translation.X, 1);
+
+				scene.Stage.Remove(strong);
+				scene.Update(PuppetTests.Frame);
+				var newcomer = AddPuppet(scene, new Vector3(42, 1, 0), still);
+				scene.Update(PuppetTests.Frame);
+				Assert.Equal(42f, newcomer.GetComponent<TransformComponent>().Translation.X, 1);
+			});
+		}
+	}
+}
