@@ -51,13 +51,13 @@ namespace Dormouse.Syrilio
 			mScene.Stage.Add(mPlayer);
 
 			mScene.Camera.HorizontalRotation = -MathHelper.PiOver2;
-			mScene.Camera.VerticalRotation = -0.3f;
-			mScene.Camera.Distance = 160;
+			mScene.Camera.VerticalRotation = -0.35f;
+			mScene.Camera.Distance = 120;
 		}
 
 		/// <summary>
-		/// Placeholder art for the player: a body with a shaded left and right side, in front
-		/// and, turned half a turn about Y, in back, so it shows when the puppet faces left.
+		/// Placeholder art for the player: a body with a lit left and right side and an eye, in
+		/// front and, turned half a turn about Y, in back, so it shows when the puppet faces left.
 		/// </summary>
 		private Canvas CreatePlaceholderCanvas()
 		{
@@ -67,35 +67,42 @@ namespace Dormouse.Syrilio
 			body.CubicTo(new Vector2(160, 256), new Vector2(96, 384), new Vector2(0, 384));
 			body.CubicTo(new Vector2(-96, 384), new Vector2(-160, 256), new Vector2(-128, 0));
 			body.Close();
-			var half = new Path();
-			half.MoveTo(new Vector2(0, 16));
-			half.LineTo(new Vector2(112, 16));
-			half.QuadraticTo(new Vector2(128, 300), new Vector2(0, 360));
-			half.Close();
-			var eye = new Path();
-			eye.MoveTo(new Vector2(40, 260));
-			eye.LineTo(new Vector2(80, 260));
-			eye.LineTo(new Vector2(80, 300));
-			eye.LineTo(new Vector2(40, 300));
-			eye.Close();
-
 			var bodyMesh = body.Fill(Winding.NonZero, Color.SaddleBrown, 8);
-			var lightMesh = half.Fill(Winding.NonZero, new Color(255, 230, 180), 8);
-			var eyeMesh = eye.Fill(Winding.NonZero, Color.Black, 0);
-			var mirror = Matrix.CreateScale(-1, 1, 1);
 
 			var canvas = new Canvas(GraphicsDevice, 0, 0);
 			int root = canvas.AddGroup("root");
 			foreach (var side in new[] { "front", "back" })
 			{
-				var turn = side == "back" ? Matrix.CreateRotationY(MathHelper.Pi) : Matrix.Identity;
+				// The back shows when the puppet faces left, with its eye on the left.
+				float facing = side == "back" ? -1 : 1;
+				var turn = Matrix.CreateRotationY(side == "back" ? MathHelper.Pi : 0);
+				var eye = new Path();
+				eye.MoveTo(new Vector2(40 * facing, 260));
+				eye.LineTo(new Vector2(80 * facing, 260));
+				eye.LineTo(new Vector2(80 * facing, 300));
+				eye.LineTo(new Vector2(40 * facing, 300));
+				eye.Close();
+
 				int group = canvas.AddGroup("root." + side, root);
 				canvas.AddPath(group, turn, bodyMesh);
-				canvas.AddPath(canvas.AddGroup("root." + side + ".light-left", group), mirror * turn, lightMesh);
-				canvas.AddPath(canvas.AddGroup("root." + side + ".light-right", group), turn, lightMesh);
-				canvas.AddPath(group, turn, eyeMesh);
+				canvas.AddPath(canvas.AddGroup("root." + side + ".light-left", group), turn, CreateHalf(-1));
+				canvas.AddPath(canvas.AddGroup("root." + side + ".light-right", group), turn, CreateHalf(1));
+				canvas.AddPath(group, turn, eye.Fill(Winding.NonZero, Color.Black, 0));
 			}
 			return canvas;
+		}
+
+		/// <summary>
+		/// The lit half of the body on the given side, -1 for left and 1 for right.
+		/// </summary>
+		private static PathMesh CreateHalf(float side)
+		{
+			var half = new Path();
+			half.MoveTo(new Vector2(0, 16));
+			half.LineTo(new Vector2(112 * side, 16));
+			half.QuadraticTo(new Vector2(128 * side, 300), new Vector2(0, 360));
+			half.Close();
+			return half.Fill(Winding.NonZero, Color.Peru, 8);
 		}
 
 		protected override void Update(GameTime gameTime)
