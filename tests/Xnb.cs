@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 
 namespace Dormouse.Syrilio.Tests
@@ -11,31 +10,33 @@ namespace Dormouse.Syrilio.Tests
 	/// </summary>
 	public static class Xnb
 	{
-		public static T Load<T>(Game game, Type reader, Action<BinaryWriter> writeData)
+		public static T Load<T>(IServiceProvider services, Type reader, Action<BinaryWriter> writeData)
 		{
-			string folder = Path.Combine(Path.GetTempPath(), "syrilio-" + Guid.NewGuid().ToString("N"));
+			string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 			Directory.CreateDirectory(folder);
-			using (var body = new MemoryStream())
+			try
 			{
-				using (var writer = new BinaryWriter(body, System.Text.Encoding.UTF8, true))
-				{
-					writer.Write7BitEncodedInt(1);
-					writer.Write(reader.AssemblyQualifiedName);
-					writer.Write(0);
-					writer.Write7BitEncodedInt(0);
-					writer.Write7BitEncodedInt(1);
-					writeData(writer);
-				}
 				using (var file = new BinaryWriter(File.Create(Path.Combine(folder, "asset.xnb"))))
 				{
 					file.Write(new[] { (byte)'X', (byte)'N', (byte)'B', (byte)'d', (byte)5, (byte)0 });
-					file.Write((int)body.Length + 10);
-					file.Write(body.ToArray());
+					file.Write(0);
+					file.Write7BitEncodedInt(1);
+					file.Write(reader.AssemblyQualifiedName);
+					file.Write(0);
+					file.Write7BitEncodedInt(0);
+					file.Write7BitEncodedInt(1);
+					writeData(file);
+					file.Seek(6, SeekOrigin.Begin);
+					file.Write((int)file.BaseStream.Length);
+				}
+				using (var content = new ContentManager(services, folder))
+				{
+					return content.Load<T>("asset");
 				}
 			}
-			using (var content = new ContentManager(game.Services, folder))
+			finally
 			{
-				return content.Load<T>("asset");
+				Directory.Delete(folder, true);
 			}
 		}
 	}

@@ -20,7 +20,7 @@ namespace Dormouse.Syrilio.Tests.Bubblegum
 		{
 			Gpu.Run(game =>
 			{
-				Canvas canvas = Xnb.Load<Canvas>(game, typeof(CanvasReader), writer =>
+				Canvas canvas = Xnb.Load<Canvas>(game.Services, typeof(CanvasReader), writer =>
 				{
 					writer.Write(3);
 					writer.Write(3);
@@ -52,7 +52,7 @@ namespace Dormouse.Syrilio.Tests.Bubblegum
 				Assert.Equal(0, canvas.GetGroupParent(1));
 				Assert.Null(canvas.GetGroupName(1));
 
-				PathMesh[] meshes = Xnb.Load<PathMesh[]>(game, typeof(PathMeshReader), writer =>
+				PathMesh[] meshes = Xnb.Load<PathMesh[]>(game.Services, typeof(PathMeshReader), writer =>
 				{
 					writer.Write(2);
 					writer.Write(1);

@@ -3,7 +3,7 @@ using Microsoft.Xna.Framework;
 using System;
 using Xunit;
 
-namespace Dormouse.Syrilio.Tests
+namespace Dormouse.Syrilio.Tests.Bubblegum
 {
 	/// <summary>
 	/// Path.Fill turns move, line, quadratic, cubic and close segments into a triangle mesh under a

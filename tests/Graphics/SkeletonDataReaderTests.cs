@@ -2,7 +2,7 @@ using System;
 using Spine;
 using Xunit;
 
-namespace Dormouse.Syrilio.Tests
+namespace Dormouse.Syrilio.Tests.Graphics
 {
 	public class SkeletonDataReaderTests
 	{

@@ -1,26 +1,17 @@
 using System;
 using Dormouse.Syrilio.Bubblegum;
-using Dormouse.Syrilio.Input;
 using Dormouse.Syrilio.World;
 using Dormouse.Syrilio.World.Components;
 using Dormouse.Syrilio.World.Puppets;
+using Dormouse.Syrilio.Tests.Graphics;
 using Dormouse.Syrilio.World.Systems;
 using Microsoft.Xna.Framework;
 using Xunit;
 
-namespace Dormouse.Syrilio.Tests
+namespace Dormouse.Syrilio.Tests.World
 {
 	public class SkeletonUpdateSystemTests
 	{
-		private class TestStick : IStick
-		{
-			public Vector2 Direction { get; set; }
-
-			public void Update(GameTime gameTime)
-			{
-			}
-		}
-
 		[Fact]
 		public void WalkingAnimationPlacesCanvasGroupsAndIdleStopsIt()
 		{
