@@ -97,9 +97,7 @@ namespace Jitter.Collision
                     RigidBodyShape part1 = shape1.Parts[i];
                     RigidBodyShape part2 = shape2.Parts[j];
 
-                    part1.CalculateBoundingBox(orientation, position1, out J2.JBoundingBox box1);
-                    part2.CalculateBoundingBox(orientation, position2, out J2.JBoundingBox box2);
-                    if (J2.JBoundingBox.Disjoint(box1, box2) ||
+                    if (J2.JBoundingBox.Disjoint(shape1.PartBox(i, position1), shape2.PartBox(j, position2)) ||
                         !NarrowPhase.MprEpa(part1, part2, orientation, orientation, position1, position2,
                             out J2.JVector point1, out J2.JVector point2, out J2.JVector normal, out float penetration))
                     {
@@ -145,6 +143,8 @@ namespace Jitter.Collision
             J2.JVector rayOrigin = origin.ToJitter2();
             J2.JVector rayDirection = direction.ToJitter2();
             J2.JQuaternion orientation = J2.JQuaternion.Identity;
+            J2.JVector rayEnd = rayOrigin + rayDirection;
+            var rayBox = new J2.JBoundingBox(J2.JVector.Min(rayOrigin, rayEnd), J2.JVector.Max(rayOrigin, rayEnd));
             body = null;
             normal = new JVector();
             fraction = float.MaxValue;
@@ -154,9 +154,11 @@ namespace Jitter.Collision
                 J2.JVector position = candidate.Position.ToJitter2();
                 float nearest = float.MaxValue;
                 J2.JVector nearestNormal = J2.JVector.Zero;
-                foreach (RigidBodyShape part in candidate.Shape.Parts)
+                for (int i = 0; i < candidate.Shape.Parts.Length; ++i)
                 {
-                    if (NarrowPhase.RayCast(part, orientation, position, rayOrigin, rayDirection, out float lambda, out J2.JVector hitNormal) &&
+                    // Parts whose box the ray's segment misses can't be hit.
+                    if (!J2.JBoundingBox.Disjoint(rayBox, candidate.Shape.PartBox(i, position)) &&
+                        NarrowPhase.RayCast(candidate.Shape.Parts[i], orientation, position, rayOrigin, rayDirection, out float lambda, out J2.JVector hitNormal) &&
                         lambda <= 1.0f && lambda < nearest)
                     {
                         nearest = lambda;

@@ -15,6 +15,25 @@ namespace Jitter.Collision.Shapes
         internal RigidBodyShape[] Parts { get; set; }
 
         internal Jitter2.LinearMath.JVector[] FaceNormals { get; set; }
+
+        private Jitter2.LinearMath.JBoundingBox[] mBoxes;
+
+        /// <summary>
+        /// The bounding box of a part placed at the given position. Parts are never turned, so
+        /// each box is worked out once, at the origin, and moved.
+        /// </summary>
+        internal Jitter2.LinearMath.JBoundingBox PartBox(int index, Jitter2.LinearMath.JVector position)
+        {
+            if (mBoxes == null)
+            {
+                mBoxes = new Jitter2.LinearMath.JBoundingBox[Parts.Length];
+                for (int i = 0; i < Parts.Length; ++i)
+                {
+                    Parts[i].CalculateBoundingBox(Jitter2.LinearMath.JQuaternion.Identity, Jitter2.LinearMath.JVector.Zero, out mBoxes[i]);
+                }
+            }
+            return new Jitter2.LinearMath.JBoundingBox(mBoxes[index].Min + position, mBoxes[index].Max + position);
+        }
     }
 
     /// <summary>
