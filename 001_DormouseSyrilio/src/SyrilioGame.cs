@@ -68,6 +68,8 @@ namespace Dormouse.Syrilio
 			body.CubicTo(new Vector2(-96, 384), new Vector2(-160, 256), new Vector2(-128, 0));
 			body.Close();
 			var bodyMesh = body.Fill(Winding.NonZero, Color.SaddleBrown, 8);
+			var leftMesh = CreateHalf(-1);
+			var rightMesh = CreateHalf(1);
 
 			var canvas = new Canvas(GraphicsDevice, 0, 0);
 			int root = canvas.AddGroup("root");
@@ -85,8 +87,8 @@ namespace Dormouse.Syrilio
 
 				int group = canvas.AddGroup("root." + side, root);
 				canvas.AddPath(group, turn, bodyMesh);
-				canvas.AddPath(canvas.AddGroup("root." + side + ".light-left", group), turn, CreateHalf(-1));
-				canvas.AddPath(canvas.AddGroup("root." + side + ".light-right", group), turn, CreateHalf(1));
+				canvas.AddPath(canvas.AddGroup("root." + side + ".light-left", group), turn, leftMesh);
+				canvas.AddPath(canvas.AddGroup("root." + side + ".light-right", group), turn, rightMesh);
 				canvas.AddPath(group, turn, eye.Fill(Winding.NonZero, Color.Black, 0));
 			}
 			return canvas;
