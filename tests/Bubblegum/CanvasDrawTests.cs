@@ -16,13 +16,7 @@ namespace Dormouse.Syrilio.Tests.Bubblegum
 		/// </summary>
 		private static Canvas MakeCanvas(GraphicsDevice device)
 		{
-			var square = new Path();
-			square.MoveTo(new Vector2(0, 0));
-			square.LineTo(new Vector2(10, 0));
-			square.LineTo(new Vector2(10, 10));
-			square.LineTo(new Vector2(0, 10));
-			square.Close();
-			var mesh = square.Fill(Winding.NonZero, Color.White, 1);
+			var mesh = PathFillTests.Square(new Path(), 0, 0, 10, 10).Fill(Winding.NonZero, Color.White, 1);
 
 			var canvas = new Canvas(device, 0, 0);
 			int body = canvas.AddGroup("body");

@@ -11,7 +11,10 @@ namespace Dormouse.Syrilio.Tests.Bubblegum
 	/// </summary>
 	public class PathFillTests
 	{
-		static Path Square(Path path, float x0, float y0, float x1, float y1)
+		/// <summary>
+		/// Adds a rectangle from (x0, y0) to (x1, y1) to the path as a contour of its own.
+		/// </summary>
+		internal static Path Square(Path path, float x0, float y0, float x1, float y1)
 		{
 			path.MoveTo(new Vector2(x0, y0));
 			path.LineTo(new Vector2(x1, y0));

@@ -1,4 +1,5 @@
 using Dormouse.Syrilio.Bubblegum;
+using Dormouse.Syrilio.Tests.Bubblegum;
 using Dormouse.Syrilio.World;
 using Dormouse.Syrilio.World.Components;
 using Dormouse.Syrilio.World.Systems;
@@ -15,14 +16,8 @@ namespace Dormouse.Syrilio.Tests.World
 		/// </summary>
 		private static void AddPuppet(Scene scene, Vector3 position, Color color)
 		{
-			var square = new Path();
-			square.MoveTo(new Vector2(-40, -40));
-			square.LineTo(new Vector2(40, -40));
-			square.LineTo(new Vector2(40, 40));
-			square.LineTo(new Vector2(-40, 40));
-			square.Close();
 			var canvas = new Canvas(0, 0);
-			canvas.AddPath(canvas.AddGroup("root"), square.Fill(Winding.NonZero, color, 0));
+			canvas.AddPath(canvas.AddGroup("root"), PathFillTests.Square(new Path(), -40, -40, 40, 40).Fill(Winding.NonZero, color, 0));
 			var puppet = new Puppet();
 			puppet.AddComponent<TransformComponent>().Translation = position;
 			puppet.AddComponent<CanvasInstanceResourceComponent>().Canvas = canvas;
