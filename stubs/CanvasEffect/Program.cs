@@ -58,7 +58,8 @@ namespace CanvasEffectWriter
 
             void main()
             {
-                gl_FragColor = vColor;
+                // Premultiplied by alpha, as CanvasRenderSystem's BlendState.AlphaBlend takes it.
+                gl_FragColor = vec4(vColor.rgb * vColor.a, vColor.a);
             }
             """;
 

@@ -34,16 +34,27 @@ namespace Dormouse.Syrilio.Tests.Graphics
 				{
 					Picture picture = Gpu.Render(game, 16, 16, () =>
 					{
-						device.RasterizerState = RasterizerState.CullNone;
+						device.RasterizerState = RasterizerState.CullClockwise;
 						device.DepthStencilState = DepthStencilState.None;
 						effect.Projection = Matrix.CreateOrthographicOffCenter(0, 8, 0, 8, -10, 10);
 						effect.CurrentTechnique.Passes[0].Apply();
 						stream.Draw(device);
 					});
-					// The quad spans 4 to 6 on X and the box up to 1, two pixels a unit.
+					// The quad spans 4 to 6 on X and the box's front up to 1, two pixels a unit.
 					Assert.Equal(Color.Red, picture[10, 0]);
 					Assert.Equal(Color.Blue, picture[1, 0]);
 					Assert.Equal(Color.Black, picture[14, 0]);
+
+					// From above, with the far plane between the top and the bottom: the top shows.
+					picture = Gpu.Render(game, 16, 16, () =>
+					{
+						device.RasterizerState = RasterizerState.CullClockwise;
+						effect.View = Matrix.CreateLookAt(new Vector3(0, 10, 0), Vector3.Zero, -Vector3.UnitZ);
+						effect.Projection = Matrix.CreateOrthographicOffCenter(-4, 4, -4, 4, 0, 10);
+						effect.CurrentTechnique.Passes[0].Apply();
+						box.Draw(device);
+					});
+					Assert.Equal(Color.Blue, picture[8, 8]);
 				}
 			});
 		}

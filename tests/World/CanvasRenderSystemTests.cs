@@ -14,14 +14,16 @@ namespace Dormouse.Syrilio.Tests.World
 		/// <summary>
 		/// A puppet whose canvas is one square, 10 units wide in the world, centred on its origin.
 		/// </summary>
-		private static void AddPuppet(Scene scene, Vector3 position, Color color)
+		private static CanvasInstance AddPuppet(Scene scene, Vector3 position, Color color)
 		{
 			var canvas = new Canvas(0, 0);
 			canvas.AddPath(canvas.AddGroup("root"), PathFillTests.Square(new Path(), -40, -40, 40, 40).Fill(Winding.NonZero, color, 0));
 			var puppet = new Puppet();
 			puppet.AddComponent<TransformComponent>().Translation = position;
-			puppet.AddComponent<CanvasInstanceResourceComponent>().Canvas = canvas;
+			var resource = puppet.AddComponent<CanvasInstanceResourceComponent>();
+			resource.Canvas = canvas;
 			scene.Stage.Add(puppet);
+			return resource.CanvasInstance;
 		}
 
 		[Fact]
@@ -34,7 +36,7 @@ namespace Dormouse.Syrilio.Tests.World
 				scene.Camera.HorizontalRotation = -MathHelper.PiOver2;
 				scene.Camera.Distance = 30;
 				scene.Camera.Viewport = new Viewport(0, 0, 32, 32);
-				AddPuppet(scene, new Vector3(0, 0, 20), Color.Red);
+				var near = AddPuppet(scene, new Vector3(0, 0, 20), Color.Red);
 				AddPuppet(scene, new Vector3(20, 0, -5), Color.Green);
 				var system = new CanvasRenderSystem(scene);
 
@@ -45,6 +47,12 @@ namespace Dormouse.Syrilio.Tests.World
 				Assert.Equal(Color.Red, picture[23, 16]);
 				Assert.Equal(Color.Green, picture[26, 16]);
 				Assert.Equal(Color.Black, picture[0, 0]);
+
+				// A group of alpha 0 leaves what is behind it.
+				near.SetGroupColor(0, new Color(Color.White, 0));
+				picture = Gpu.Render(game, 32, 32, () => system.Update(scene.Stage, PuppetTests.Frame));
+				Assert.Equal(Color.Black, picture[16, 16]);
+				Assert.Equal(Color.Green, picture[23, 16]);
 			});
 		}
 	}

@@ -60,21 +60,34 @@ namespace Dormouse.Syrilio.Tests.World
 			{
 				var scene = CreateScene(game);
 				var still = new TestStick();
-				var weak = AddPuppet(scene, new Vector3(0, 1, 0), still);
-				var strong = AddPuppet(scene, new Vector3(40, 1, 0), still);
+				var walk = new TestStick();
+				var weak = AddPuppet(scene, new Vector3(0, 1, 0), still).GetComponent<TransformComponent>();
+				var strong = AddPuppet(scene, new Vector3(40, 1, 0), walk);
+				var strongTransform = strong.GetComponent<TransformComponent>();
 				strong.GetComponent<MovementComponent>().Force = 3;
 
 				scene.Update(PuppetTests.Frame);
 
 				// Radii of 24 overlap by 8: the weak one takes three quarters of it.
-				Assert.Equal(-6f, weak.GetComponent<TransformComponent>().Translation.X, 1);
-				Assert.Equal(42f, strong.GetComponent<TransformComponent>().Translation.X, 1);
+				Assert.Equal(-6f, weak.Translation.X, 1);
+				Assert.Equal(42f, strongTransform.Translation.X, 1);
 
+				// The strong one walks into the weak one and keeps going, pushing it along: it
+				// moves from the second frame on, 11.52 units in two, and keeps three quarters.
+				walk.Direction = -Vector2.UnitX;
+				for (int i = 0; i < 3; ++i)
+				{
+					scene.Update(PuppetTests.Frame);
+				}
+				Assert.Equal(33.36f, strongTransform.Translation.X, 1);
+				Assert.Equal(strongTransform.Translation.X - 48f, weak.Translation.X, 1);
+
+				Vector3 place = strongTransform.Translation;
 				scene.Stage.Remove(strong);
 				scene.Update(PuppetTests.Frame);
-				var newcomer = AddPuppet(scene, new Vector3(42, 1, 0), still);
+				var newcomer = AddPuppet(scene, place, still);
 				scene.Update(PuppetTests.Frame);
-				Assert.Equal(42f, newcomer.GetComponent<TransformComponent>().Translation.X, 1);
+				Assert.Equal(place.X, newcomer.GetComponent<TransformComponent>().Translation.X, 1);
 			});
 		}
 	}

@@ -143,14 +143,11 @@ namespace Dormouse.Syrilio.World.Systems
                 float forceRatioA = moveA.Force / forcesSum;
                 float forceRatioB = moveB.Force / forcesSum;
 
-                // The normal points from a to b. Each puppet moves by the other's share of the
-                // penetration, so the stronger one moves less.
-                TransformComponent transformA = puppetA.GetComponent<TransformComponent>();
-                TransformComponent transformB = puppetB.GetComponent<TransformComponent>();
-                transformA.Translation -= normal * delta * forceRatioB;
-                transformB.Translation += normal * delta * forceRatioA;
-                shapeA.Position = transformA.Translation;
-                shapeB.Position = transformB.Translation;
+                // The normal points from a to b. Each shape moves from where it stands after this
+                // substep's move by the other's share of the penetration, so the stronger one
+                // moves less; Resolve carries the shapes to the transforms.
+                shapeA.Position -= normal * delta * forceRatioB;
+                shapeB.Position += normal * delta * forceRatioA;
             }
         }
 
