@@ -7,6 +7,7 @@ using Dormouse.Syrilio.World.Puppets;
 using Dormouse.Syrilio.World.Systems;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Spine;
 
 namespace Dormouse.Syrilio
 {
@@ -48,6 +49,7 @@ namespace Dormouse.Syrilio
 
 			mPlayer = new Puppet(new PlayerPuppetMaster());
 			mPlayer.AddComponent<CanvasInstanceResourceComponent>().Canvas = CreatePlaceholderCanvas();
+			mPlayer.AddComponent<SkeletonComponent>().SkeletonData = Content.Load<SkeletonData>("Skeletons/Player");
 			mScene.Stage.Add(mPlayer);
 
 			mScene.Camera.HorizontalRotation = -MathHelper.PiOver2;
@@ -57,7 +59,8 @@ namespace Dormouse.Syrilio
 
 		/// <summary>
 		/// Placeholder art for the player: a body with a lit left and right side and an eye, in
-		/// front and, turned half a turn about Y, in back, so it shows when the puppet faces left.
+		/// front and in back, in the groups that the skeleton's slot "body" places; the skeleton
+		/// turns the back half a turn about Y, so it shows when the puppet faces left.
 		/// </summary>
 		private Canvas CreatePlaceholderCanvas()
 		{
@@ -77,7 +80,6 @@ namespace Dormouse.Syrilio
 			{
 				// The back shows when the puppet faces left, with its eye on the left.
 				float facing = side == "back" ? -1 : 1;
-				var turn = Matrix.CreateRotationY(side == "back" ? MathHelper.Pi : 0);
 				var eye = new Path();
 				eye.MoveTo(new Vector2(40 * facing, 260));
 				eye.LineTo(new Vector2(80 * facing, 260));
@@ -85,11 +87,12 @@ namespace Dormouse.Syrilio
 				eye.LineTo(new Vector2(40 * facing, 300));
 				eye.Close();
 
-				int group = canvas.AddGroup("root." + side, root);
-				canvas.AddPath(group, turn, bodyMesh);
-				canvas.AddPath(canvas.AddGroup("root." + side + ".light-left", group), turn, leftMesh);
-				canvas.AddPath(canvas.AddGroup("root." + side + ".light-right", group), turn, rightMesh);
-				canvas.AddPath(group, turn, eye.Fill(Winding.NonZero, Color.Black, 0));
+				string name = "root." + side + ".body";
+				int group = canvas.AddGroup(name, root);
+				canvas.AddPath(group, bodyMesh);
+				canvas.AddPath(canvas.AddGroup(name + ".light-left", group), leftMesh);
+				canvas.AddPath(canvas.AddGroup(name + ".light-right", group), rightMesh);
+				canvas.AddPath(group, eye.Fill(Winding.NonZero, Color.Black, 0));
 			}
 			return canvas;
 		}

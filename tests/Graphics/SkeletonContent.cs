@@ -8,8 +8,8 @@ namespace Dormouse.Syrilio.Tests.Graphics
 	/// <summary>
 	/// A small skeleton written as content for SkeletonDataReader, in the Spine
 	/// stand-in's layout: a root bone and a child bone at (10, 0); slot "arm" on the child with its
-	/// attachment at (2, 0) and slot "body" on the root; "walking" turns the child from 0 to 90
-	/// degrees over one second, "idle" has no keys.
+	/// attachment at (2, 0) and slot "body" on the root; "walking" turns the child from 0 to 180
+	/// degrees over two seconds, "idle" has no keys.
 	/// </summary>
 	internal static class SkeletonContent
 	{
@@ -30,11 +30,11 @@ namespace Dormouse.Syrilio.Tests.Graphics
 			Slot(w, "arm", 1, 2f);
 			Slot(w, "body", 0, 0f);
 			w.Write(2);
-			w.Write("walking"); w.Write(1f);
+			w.Write("walking"); w.Write(2f);
 			w.Write(1);
 			w.Write(1); w.Write(2);
 			w.Write(0f); w.Write(0f);
-			w.Write(1f); w.Write(90f);
+			w.Write(2f); w.Write(180f);
 			w.Write("idle"); w.Write(1f);
 			w.Write(0);
 		}

@@ -1,4 +1,6 @@
 using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
 using Spine;
 using Xunit;
 
@@ -28,6 +30,16 @@ namespace Dormouse.Syrilio.Tests.Graphics
 			state.SetAnimation(0, "walking", true);
 			state.SetAnimation(0, "idle", true);
 			Assert.Throws<ArgumentException>(() => state.SetAnimation(0, "running", true));
+
+			// The game's own player skeleton: its slot "body" and both animations the player plays.
+			using (var content = new ContentManager(new GameServiceContainer(), "Content"))
+			{
+				data = content.Load<SkeletonData>("Skeletons/Player");
+			}
+			Assert.Equal("body", new Skeleton(data).Slots.Items[0].Data.Name);
+			state = new AnimationState(new AnimationStateData(data));
+			state.SetAnimation(0, "walking", true);
+			state.SetAnimation(0, "idle", true);
 		}
 	}
 }

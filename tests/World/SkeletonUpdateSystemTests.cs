@@ -26,7 +26,7 @@ namespace Dormouse.Syrilio.Tests.World
 			resource.Canvas = canvas;
 			var system = new SkeletonUpdateSystem();
 			var halfSecond = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.5));
-			var quarterSecond = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.25));
+			var longFrame = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1.25));
 
 			// The stick moves, so the master starts "walking"; the slot "body" has no group and is
 			// skipped.
@@ -47,11 +47,16 @@ namespace Dormouse.Syrilio.Tests.World
 			AssertNear(new Vector2(10f + 2f * c, 2f * c), Vector2.Transform(Vector2.Zero, backTransform));
 			AssertNear(new Vector2(10f + c, c), Vector2.Transform(Vector2.UnitX, backTransform));
 
+			// A frame of 1.25 seconds advances the animation by all of it, to 157.5 degrees.
+			system.TryUpdate(puppet, longFrame);
+			float turned = MathHelper.ToRadians(157.5f);
+			AssertNear(new Vector2(10f + 2f * MathF.Cos(turned), 2f * MathF.Sin(turned)), Vector2.Transform(Vector2.Zero, resource.CanvasInstance.GetGroupTransform(front)));
+
 			// Let go, the master switches to "idle", which has no keys: the arm is back in its setup
-			// pose (still walking, it would be at 67.5 degrees).
+			// pose.
 			stick.Direction = Vector2.Zero;
-			puppet.Update(quarterSecond);
-			system.TryUpdate(puppet, quarterSecond);
+			puppet.Update(longFrame);
+			system.TryUpdate(puppet, longFrame);
 			AssertNear(new Vector2(12f, 0f), Vector2.Transform(Vector2.Zero, resource.CanvasInstance.GetGroupTransform(front)));
 		}
 

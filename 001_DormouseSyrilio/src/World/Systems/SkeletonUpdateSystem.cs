@@ -20,7 +20,7 @@ namespace Dormouse.Syrilio.World.Systems
 
         protected override void Update(Puppet puppet, GameTime gameTime)
         {
-            float delta = gameTime.ElapsedGameTime.Milliseconds / 1000f;
+            float delta = (float)gameTime.ElapsedGameTime.TotalMilliseconds / 1000f;
             SkeletonComponent skeletonComponent = puppet.GetComponent<SkeletonComponent>();
             CanvasInstanceResourceComponent canvas = puppet.GetComponent<CanvasInstanceResourceComponent>();
 
