@@ -109,12 +109,13 @@ namespace Dormouse.Syrilio.Bubblegum
         /// </summary>
         public int AddGroup(string name = null, int parent = -1)
         {
-            // The index is taken before either check runs, so a throw below still leaves the count
-            // raised and one matrix and one colour added.
-            var index = mNumGroups++;
+            // Both checks run before anything is added, so a throw leaves the canvas as it was.
+            var index = mNumGroups;
 
-            mGroupTransforms.Add(Matrix.Identity);
-            mGroupColors.Add(Color.White);
+            if (parent >= index)
+            {
+                throw new ArgumentOutOfRangeException("parent", "Parent index out of bounds.");
+            }
 
             if (name != null)
             {
@@ -127,12 +128,12 @@ namespace Dormouse.Syrilio.Bubblegum
 
             if (parent >= 0)
             {
-                if (parent >= index)
-                {
-                    throw new ArgumentOutOfRangeException("Parent index out of bounds.", "parent");
-                }
                 mGroupParents.Add(index, parent);
             }
+
+            mNumGroups++;
+            mGroupTransforms.Add(Matrix.Identity);
+            mGroupColors.Add(Color.White);
 
             return index;
         }

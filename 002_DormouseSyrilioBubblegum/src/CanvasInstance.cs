@@ -47,7 +47,7 @@ namespace Dormouse.Syrilio.Bubblegum
         {
             if (index >= mNumGroups || index < 0)
             {
-                throw new ArgumentOutOfRangeException("Group index out of bounds.", "index");
+                throw new ArgumentOutOfRangeException("index", "Group index out of bounds.");
             }
             mGroupColors[index] = value;
             mColorsDirty = true;
@@ -56,7 +56,7 @@ namespace Dormouse.Syrilio.Bubblegum
         {
             if (index >= mNumGroups || index < 0)
             {
-                throw new ArgumentOutOfRangeException("Group index out of bounds.", "index");
+                throw new ArgumentOutOfRangeException("index", "Group index out of bounds.");
             }
             return mGroupColors[index];
         }
@@ -65,7 +65,7 @@ namespace Dormouse.Syrilio.Bubblegum
         {
             if (index >= mNumGroups || index < 0)
             {
-                throw new ArgumentOutOfRangeException("Group index out of bounds.", "index");
+                throw new ArgumentOutOfRangeException("index", "Group index out of bounds.");
             }
             mGroupTransforms[index] = value;
             mTransformsDirty = true;
@@ -74,7 +74,7 @@ namespace Dormouse.Syrilio.Bubblegum
         {
             if (index >= mNumGroups || index < 0)
             {
-                throw new ArgumentOutOfRangeException("Group index out of bounds.", "index");
+                throw new ArgumentOutOfRangeException("index", "Group index out of bounds.");
             }
             return mGroupTransforms[index];
         }

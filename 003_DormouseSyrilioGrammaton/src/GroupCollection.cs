@@ -46,8 +46,7 @@ namespace Dormouse.Syrilio.Grammaton
 		IEnumerator IEnumerable.GetEnumerator() {return mGroups.GetEnumerator ();}
 
 		/// <summary>
-		/// HashSet does not override Equals, so two collections match only when they wrap the same
-		/// set instance.
+		/// Two collections match when they hold the same groups.
 		/// </summary>
 		public override bool Equals(object obj) 
 		{
@@ -55,14 +54,14 @@ namespace Dormouse.Syrilio.Grammaton
 				return true;
 			GroupCollection g = obj as GroupCollection;
 			if (g != null)
-				return mGroups.Equals (g.mGroups);
+				return mGroups.SetEquals (g.mGroups);
 			return false;
 		}
 		#endregion
 
 		public override int GetHashCode()
 		{
-			return mGroups.GetHashCode ();
+			return mGroups.Count;
 		}
 
 	}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Dormouse.Syrilio.Grammaton
 {
@@ -137,14 +138,14 @@ namespace Dormouse.Syrilio.Grammaton
 			var p = obj as PropertyCollection;
 			if (p != null) 
 			{
-				return properties.Equals(p.properties);
+				return properties.Count == p.properties.Count && properties.Values.All(v => p.Contains(v.Key) && p[v.Key].Value == v.Value);
 			}
 			return false;
 		}
 
 		public override int GetHashCode()
 		{
-			return properties.GetHashCode ();
+			return properties.Count;
 		}
 	}
 }

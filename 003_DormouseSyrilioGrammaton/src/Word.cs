@@ -32,7 +32,7 @@ namespace Dormouse.Syrilio.Grammaton
 		public Word(string value, int rating = 1) : base(value)
 		{
 			Groups = new GroupCollection(mGroups);
-			mRating = rating;
+			Rating = rating;
 		}
 
 		public void AddGroup(Literal group)
@@ -81,7 +81,8 @@ namespace Dormouse.Syrilio.Grammaton
 
 		public override int GetHashCode ()
 		{
-			return base.GetHashCode()^mRating.GetHashCode()^Groups.GetHashCode()^mProperties.GetHashCode();
+			// The groups and properties are left out, so adding to them keeps the hash.
+			return base.GetHashCode()^mRating.GetHashCode();
 		}
 	}
 }

@@ -72,7 +72,7 @@ namespace Spine
     }
 
     /// <summary>
-    /// Placement of an image within its bone: rotation (degrees), then scale, then offset.
+    /// Placement of an image within its bone: scale, then rotation (degrees), then offset.
     /// </summary>
     public class RegionAttachment : Attachment
     {

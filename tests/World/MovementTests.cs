@@ -54,6 +54,31 @@ namespace Dormouse.Syrilio.Tests.World
 		}
 
 		[Fact]
+		public void PuppetsStepUpNoHigherThanTheirStepHeight()
+		{
+			Gpu.Run(game =>
+			{
+				// A step 4 up from the ground, then one 8.5 up from that, past the step height of 8.
+				var scene = CreateScene(game);
+				var texture = new Texture2D(game.GraphicsDevice, 2, 2);
+				scene.AddTerrain(new FlatTerrainMesh(1, 1, 32), new Vector3(0, 4, -16), texture);
+				scene.AddTerrain(new FlatTerrainMesh(1, 1, 32), new Vector3(32, 12.5f, -16), texture);
+				var puppet = AddPuppet(scene, new Vector3(-20, 1, 0), new TestStick { Direction = Vector2.UnitX });
+				// A small puppet, so that its shape passes under the steps' edges.
+				puppet.GetComponent<BoundsComponent>().Radius = 0.5f;
+				puppet.GetComponent<BoundsComponent>().Height = 2f;
+
+				for (int i = 0; i < 8; ++i)
+				{
+					scene.Update(PuppetTests.Frame);
+				}
+				Vector3 translation = puppet.GetComponent<TransformComponent>().Translation;
+				Assert.InRange(translation.X, 20f, 32f);
+				Assert.Equal(5f, translation.Y, 3);
+			});
+		}
+
+		[Fact]
 		public void PuppetsPushEachOtherByTheirForce()
 		{
 			Gpu.Run(game =>
@@ -82,9 +107,10 @@ namespace Dormouse.Syrilio.Tests.World
 				Assert.Equal(33.36f, strongTransform.Translation.X, 1);
 				Assert.Equal(strongTransform.Translation.X - 48f, weak.Translation.X, 1);
 
+				// A puppet taken off the stage leaves no shape behind to push the one put in its
+				// place.
 				Vector3 place = strongTransform.Translation;
 				scene.Stage.Remove(strong);
-				scene.Update(PuppetTests.Frame);
 				var newcomer = AddPuppet(scene, place, still);
 				scene.Update(PuppetTests.Frame);
 				Assert.Equal(place.X, newcomer.GetComponent<TransformComponent>().Translation.X, 1);

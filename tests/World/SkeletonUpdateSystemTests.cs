@@ -6,6 +6,7 @@ using Dormouse.Syrilio.World.Puppets;
 using Dormouse.Syrilio.Tests.Graphics;
 using Dormouse.Syrilio.World.Systems;
 using Microsoft.Xna.Framework;
+using Spine;
 using Xunit;
 
 namespace Dormouse.Syrilio.Tests.World
@@ -58,6 +59,14 @@ namespace Dormouse.Syrilio.Tests.World
 			puppet.Update(longFrame);
 			system.TryUpdate(puppet, longFrame);
 			AssertNear(new Vector2(12f, 0f), Vector2.Transform(Vector2.Zero, resource.CanvasInstance.GetGroupTransform(front)));
+
+			// The attachment scales before it turns: stretched three times along its X and turned
+			// a quarter, its X axis is three long along the bone's Y.
+			var attachment = (RegionAttachment)puppet.GetComponent<SkeletonComponent>().Skeleton.Slots.Items[0].Attachment;
+			attachment.Rotation = 90f;
+			attachment.ScaleX = 3f;
+			system.TryUpdate(puppet, longFrame);
+			AssertNear(new Vector2(12f, 3f), Vector2.Transform(Vector2.UnitX, resource.CanvasInstance.GetGroupTransform(front)));
 		}
 
 		private static void AssertNear(Vector2 expected, Vector2 actual)

@@ -59,6 +59,7 @@ namespace Dormouse.Syrilio.Tests.World
 			Assert.Equal(-1.4f * d, path[0].Y, 3);
 			Assert.False(path.GetFlag(0));
 			Assert.Throws<SyrilioException<ArgumentOutOfRangeException>>(() => strategy.StepCount = 0);
+			Assert.Throws<SyrilioException<ArgumentOutOfRangeException>>(() => strategy.StepCount = 1);
 			Assert.Throws<SyrilioException<ArgumentOutOfRangeException>>(() => strategy.Radius = 25f);
 		}
 	}

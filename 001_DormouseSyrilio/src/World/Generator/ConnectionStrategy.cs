@@ -48,9 +48,9 @@ namespace Dormouse.Syrilio.World.Generator
             get { return mStepCount; }
             set
             {
-                // StepCount - 1 is used as a divisor below.
-                if (value <= 0)
-                    throw new SyrilioException<ArgumentOutOfRangeException>("Syrilio.World.Generator.SConnectionStrategy.StepCount", "Step count (current: {0}) must be greater than zero; got {1}.", mStepCount, value);
+                // StepCount - 1 is used as a divisor below, so it takes at least two steps.
+                if (value <= 1)
+                    throw new SyrilioException<ArgumentOutOfRangeException>("Syrilio.World.Generator.SConnectionStrategy.StepCount", "Step count (current: {0}) must be greater than one; got {1}.", mStepCount, value);
                 mStepCount = value;
             }
         }
@@ -90,8 +90,7 @@ namespace Dormouse.Syrilio.World.Generator
                 var nextQuaternion = Quaternion.CreateFromAxisAngle(Vector3.UnitZ, nextAngle);
                 for (int s = 0; s < StepCount; ++s)
                 {
-                    // The step fraction runs from 0 to 1 inclusive, so a step count of 1 divides
-                    // zero by zero.
+                    // The step fraction runs from 0 to 1 inclusive.
                     float i0 = (float)s / (StepCount - 1);
                     // The offset vector (d, d) is rotated by an angle that turns from the incoming
                     // segment's direction to the outgoing one.

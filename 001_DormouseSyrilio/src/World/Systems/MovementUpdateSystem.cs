@@ -53,15 +53,7 @@ namespace Dormouse.Syrilio.World.Systems
             Dictionary<Puppet, CollisionShape> oldShapes = mShapes;
             mShapes = new Dictionary<Puppet, CollisionShape>(mShapes);
 
-            // Each substep moves every puppet by a fraction of the frame and resolves contacts at
-            // once. With 4 steps and a 16 ms frame, each substep covers 4 ms.
-            for (int n = 0; n < mSteps; ++n)
-            {
-                base.Update(stage, gameTime);
-                Resolve();
-            }
-
-            // Remove the shapes of puppets that are no longer on the stage
+            // Remove the shapes of puppets that are no longer on the stage before they collide
             foreach (KeyValuePair<Puppet, CollisionShape> pair in oldShapes)
             {
                 if (!stage.Contains(pair.Key))
@@ -69,6 +61,14 @@ namespace Dormouse.Syrilio.World.Systems
                     pair.Value.Disconnect();
                     mShapes.Remove(pair.Key);
                 }
+            }
+
+            // Each substep moves every puppet by a fraction of the frame and resolves contacts at
+            // once. With 4 steps and a 16 ms frame, each substep covers 4 ms.
+            for (int n = 0; n < mSteps; ++n)
+            {
+                base.Update(stage, gameTime);
+                Resolve();
             }
         }
 
@@ -208,9 +208,10 @@ namespace Dormouse.Syrilio.World.Systems
                 // substep.
                 if (test.HasValue)
                 {
-                    if (Math.Abs(test.Value.Y - test.Value.Y) <= movement.StepHeight)
+                    // The puppet rests one unit above the hit point; it goes there only when
+                    // that rises or drops by no more than the step height.
+                    if (Math.Abs(test.Value.Y + 1.0f - transform.Translation.Y) <= movement.StepHeight)
                     {
-                        // The puppet rests one unit above the hit point.
                         target.Y = test.Value.Y + 1.0f;
                         collisionShape.Move(target);
                     }

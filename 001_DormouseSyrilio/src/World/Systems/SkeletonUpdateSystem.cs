@@ -45,9 +45,9 @@ namespace Dormouse.Syrilio.World.Systems
                         Matrix rotate = Matrix.CreateRotationZ(MathHelper.ToRadians(attachment.Rotation));
                         Matrix translate = Matrix.CreateTranslation(attachment.X, attachment.Y, 0f);
 
-                        // XNA matrices apply left to right to row vectors: rotate, then scale,
+                        // XNA matrices apply left to right to row vectors: scale, then rotate,
                         // then offset within the bone.
-                        Matrix bl = rotate * scale * translate;
+                        Matrix bl = scale * rotate * translate;
 
                         // Extract transformation
                         Matrix trans =
