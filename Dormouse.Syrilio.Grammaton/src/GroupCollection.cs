@@ -16,7 +16,7 @@ namespace Dormouse.Syrilio.Grammaton
 
 		#region Instance
 
-		private Literal g = new Literal("ditto");
+		private Literal mLookup = new Literal("ditto");
 
 		/// <summary>
 		/// Keeps the caller's set without copying it, so later changes to that set show through
@@ -29,8 +29,8 @@ namespace Dormouse.Syrilio.Grammaton
 
 		public bool Has(string value)
 		{
-			g.Value = value;
-			return Has (g);
+			mLookup.Value = value;
+			return Has (mLookup);
 		}
 
 		public bool Has(Literal group)
