@@ -62,7 +62,7 @@ namespace Dormouse.Syrilio.Bubblegum
                     }
                     for (int i = 0; i < value.Length; i++)
                     {
-                        mColorsCache[i] = value[i].ToVector4(); ;
+                        mColorsCache[i] = value[i].ToVector4();
                     }
                 }
                 else
@@ -71,7 +71,7 @@ namespace Dormouse.Syrilio.Bubblegum
                     // which falls back to identity.
                     for (int i = 0; i < mColorsCache.Length; i++)
                     {
-                        mColorsCache[i] = new Vector4(0.0f, 0.0f, 0.0f, 0.0f);
+                        mColorsCache[i] = Vector4.Zero;
                     }
                 }
                 mColors = value;

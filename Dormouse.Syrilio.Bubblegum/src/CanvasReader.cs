@@ -16,24 +16,24 @@ namespace Dormouse.Syrilio.Bubblegum
             var vertexCount = input.ReadInt32();
             var indexCount = input.ReadInt32();
             var gfxService = input.ContentManager.ServiceProvider.GetService(typeof(IGraphicsDeviceService)) as IGraphicsDeviceService;
-            var mesh = new Canvas(gfxService.GraphicsDevice, vertexCount, indexCount);
+            var canvas = new Canvas(gfxService.GraphicsDevice, vertexCount, indexCount);
 
             for (int i = 0; i < vertexCount; i++)
             {
-                mesh.Vertices[i].Position = input.ReadVector3();
-                mesh.Vertices[i].Color = input.ReadColor();
-                mesh.Vertices[i].Group = input.ReadSingle();
+                canvas.Vertices[i].Position = input.ReadVector3();
+                canvas.Vertices[i].Color = input.ReadColor();
+                canvas.Vertices[i].Group = input.ReadSingle();
             }
 
             for (int i = 0; i < indexCount; i++)
             {
-                mesh.Indices[i] = input.ReadUInt32();
+                canvas.Indices[i] = input.ReadUInt32();
             }
 
             // The arrays were filled directly, so the live counts are set only after the data is
             // in place.
-            mesh.VertexCount = vertexCount;
-            mesh.IndexCount = indexCount;
+            canvas.VertexCount = vertexCount;
+            canvas.IndexCount = indexCount;
 
             int groupCount = input.ReadInt32();
             for (int i = 0; i < groupCount; i++)
@@ -60,10 +60,10 @@ namespace Dormouse.Syrilio.Bubblegum
                 }
                 // AddGroup throws if a parent index is not lower than the group's own index, or if
                 // a name repeats.
-                mesh.AddGroup(name, parent);
+                canvas.AddGroup(name, parent);
             }
 
-            return mesh;
+            return canvas;
         }
     }
 }

@@ -31,14 +31,14 @@ namespace Dormouse.Syrilio.Bubblegum
             // For example, with steps = 1, the samples are at t = 0.25, 0.5, 0.75 and 1.
             for (int k = 1; k <= steps + 3; k++)
             {
-                float i = (float)k / (steps + 3);
-                float ii = 1.0f - i;
+                float t = (float)k / (steps + 3);
+                float u = 1.0f - t;
 
                 // Create cubic Bézier function
-                float f0 = ii * ii * ii;
-                float f1 = 3 * i * (ii * ii);
-                float f2 = 3 * (i * i) * ii;
-                float f3 = i * i * i;
+                float f0 = u * u * u;
+                float f1 = 3 * t * (u * u);
+                float f2 = 3 * (t * t) * u;
+                float f3 = t * t * t;
                 var av = f0 * previous + f1 * Anchor1 + f2 * Anchor2 + f3 * Point;
                 builder.Add(av);
             }

@@ -78,13 +78,13 @@ namespace Dormouse.Syrilio.Bubblegum
         /// </summary>
         public PathMesh Fill(Winding winding, Color color, int steps)
         {
-            // By default, the vertex builder acts on the first list of builders
-            var builderLists = new List<MeshBuilder>();
-            builderLists.Add(new MeshBuilder());
-            var builders = builderLists[0];
+            // By default, the vertex builder acts on the first of the builders
+            var builders = new List<MeshBuilder>();
+            builders.Add(new MeshBuilder());
+            var builder = builders[0];
 
             // Reserve the appropriate number of vertices in the builders.
-            // Because there are multiple separate move commands, the builders aren't actual lists.
+            // Because there are multiple separate move commands, there may be several builders.
             // Prepare breaks off new builders at these move points and distributes the reserved points.
             for (int i = 0; i < mSegments.Count; i++)
             {
@@ -93,18 +93,18 @@ namespace Dormouse.Syrilio.Bubblegum
                 {
                     if (i != 0)
                     {
-                        builders = new MeshBuilder();
-                        builderLists.Add(builders);
+                        builder = new MeshBuilder();
+                        builders.Add(builder);
                     }
                 }
-                mSegments[i].Prepare(steps, builders);
+                mSegments[i].Prepare(steps, builder);
             }
 
-            // Reset the builders to point to the first one
-            builders = builderLists[0];
+            // Reset the builder to point to the first one
+            builder = builders[0];
 
             // Create and add coordinates to each builder
-            builders.Materialize();
+            builder.Materialize();
             int nextBuilderIndex = 1;
             // A path that starts with a curve uses the origin as its start point.
             var last = Vector2.Zero;
@@ -114,23 +114,23 @@ namespace Dormouse.Syrilio.Bubblegum
                 {
                     if (i != 0)
                     {
-                        builders = builderLists[nextBuilderIndex];
-                        builders.Materialize();
+                        builder = builders[nextBuilderIndex];
+                        builder.Materialize();
                         nextBuilderIndex++;
                     }
                 }
-                mSegments[i].Materialize(last, steps, builders);
+                mSegments[i].Materialize(last, steps, builder);
                 last = mSegments[i].Last;
             }
 
-            // Triangulate vertices in each builder list
-            var path = MeshBuilder.Triangulate(winding, builderLists);
-            for (int i = 0; i < path.VertexCount; i++)
+            // Triangulate vertices in each builder
+            var mesh = MeshBuilder.Triangulate(winding, builders);
+            for (int i = 0; i < mesh.VertexCount; i++)
             {
-                path.Vertices[i].Color = color;
+                mesh.Vertices[i].Color = color;
             }
 
-            return path;
+            return mesh;
         }
     }
 }

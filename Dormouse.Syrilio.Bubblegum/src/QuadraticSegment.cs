@@ -26,12 +26,12 @@ namespace Dormouse.Syrilio.Bubblegum
         {
             for (int k = 1; k <= steps + 2; k++)
             {
-                float i = (float)k / (steps + 2);
+                float t = (float)k / (steps + 2);
                 // Uses de Casteljau's method: interpolate along both legs, then between those two
                 // points.
-                var va = (Anchor - previous) * i + previous;
-                var vb = (Point - Anchor) * i + Anchor;
-                builder.Add((vb - va) * i + va);
+                var va = (Anchor - previous) * t + previous;
+                var vb = (Point - Anchor) * t + Anchor;
+                builder.Add((vb - va) * t + va);
             }
         }
     }
