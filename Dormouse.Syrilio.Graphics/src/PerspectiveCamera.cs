@@ -15,7 +15,7 @@ namespace Dormouse.Syrilio.Graphics
         /// assigned.
         /// </summary>
         private Viewport mViewport = new Viewport(0, 0, 1, 1, 0.1f, 1000);
-        private float mFieldOfView = (float)(Math.PI / 2);
+        private float mFieldOfView = MathHelper.PiOver2;
         private float mNearPlane = 0.1f;
         private float mFarPlane = 1000;
 
@@ -212,7 +212,7 @@ namespace Dormouse.Syrilio.Graphics
         {
             get
             {
-                return Matrix.CreatePerspectiveFieldOfView(mFieldOfView, (float)Viewport.Width / (float)Viewport.Height, mNearPlane, mFarPlane);
+                return Matrix.CreatePerspectiveFieldOfView(mFieldOfView, (float)Viewport.Width / Viewport.Height, mNearPlane, mFarPlane);
             }
         }
         public Matrix View

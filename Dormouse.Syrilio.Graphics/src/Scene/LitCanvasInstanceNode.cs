@@ -64,7 +64,7 @@ namespace Dormouse.Syrilio.Graphics.Scene
             float angleRad = (float)Math.Atan2(worldPosition.Z - lightPosition.Z, worldPosition.X - lightPosition.X);
             if (angleRad <= 0)
             {
-                angleRad += (float)Math.PI;
+                angleRad += MathHelper.Pi;
             }
             // After subtracting 45 the angle lies in (-45, 135] degrees.
             float angle = MathHelper.ToDegrees(angleRad) - 45;

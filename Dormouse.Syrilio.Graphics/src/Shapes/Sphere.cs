@@ -35,12 +35,12 @@ namespace Dormouse.Syrilio.Graphics.Shapes
             {
                 // theta is the lower edge of the band and theta2 the upper one.
                 float theta = MathHelper.Pi * (-0.5f + (float)(i - 1) / steps);
-                float costheta = (float)Math.Sin(theta);
-                float sintheta = (float)Math.Cos(theta);
+                float sintheta = (float)Math.Sin(theta);
+                float costheta = (float)Math.Cos(theta);
                 
                 float theta2 = MathHelper.Pi * (-0.5f + (float)(i) / steps);
-                float costheta2 = (float)Math.Sin(theta2);
-                float sintheta2 = (float)Math.Cos(theta2);
+                float sintheta2 = (float)Math.Sin(theta2);
+                float costheta2 = (float)Math.Cos(theta2);
 
                 for (int j = 0; j <= steps; j++)
                 {
@@ -49,10 +49,10 @@ namespace Dormouse.Syrilio.Graphics.Shapes
                     float sinpsi = (float)Math.Sin(psi);
 
                     mVertices[vindex].Color = color;
-                    mVertices[vindex++].Position = new Vector3(cospsi * sintheta, costheta, sinpsi * sintheta) * radius;
+                    mVertices[vindex++].Position = new Vector3(cospsi * costheta, sintheta, sinpsi * costheta) * radius;
 
                     mVertices[vindex].Color = color;
-                    mVertices[vindex++].Position = new Vector3(cospsi * sintheta2, costheta2, sinpsi * sintheta2) * radius;
+                    mVertices[vindex++].Position = new Vector3(cospsi * costheta2, sintheta2, sinpsi * costheta2) * radius;
                 }
 
                 // Alternating the first two indices by parity keeps the strip triangles wound the
