@@ -70,22 +70,22 @@ namespace Dormouse.Syrilio.World
 			return collision;
 		}
 
-		public void AddMesh(Terrain.ITerrainMesh plane, Vector3 position)
+		public void AddMesh(Terrain.ITerrainMesh terrainMesh, Vector3 position)
 		{
-			var vertices = new List<JVector>(plane.VertexCount);
-			for (int i = 0; i < plane.VertexCount; ++i)
+			var vertices = new List<JVector>(terrainMesh.VertexCount);
+			for (int i = 0; i < terrainMesh.VertexCount; ++i)
 			{
-				vertices.Add(new JVector(plane[i].X, plane[i].Y, plane[i].Z));
+				vertices.Add(new JVector(terrainMesh[i].X, terrainMesh[i].Y, terrainMesh[i].Z));
 			}
 
-			var indices = new List<TriangleVertexIndices>(plane.IndexCount / 3);
-			for (int i = 0; i < plane.IndexCount; i += 3)
+			var indices = new List<TriangleVertexIndices>(terrainMesh.IndexCount / 3);
+			for (int i = 0; i < terrainMesh.IndexCount; i += 3)
 			{
 				TriangleVertexIndices index;
-				index.I0 = (int)plane.Indices[i];
+				index.I0 = (int)terrainMesh.Indices[i];
 				// Second and third indices are swapped to reverse triangle winding for Jitter.
-				index.I1 = (int)plane.Indices[i + 2];
-				index.I2 = (int)plane.Indices[i + 1];
+				index.I1 = (int)terrainMesh.Indices[i + 2];
+				index.I2 = (int)terrainMesh.Indices[i + 1];
 				indices.Add(index);
 			}
 
@@ -95,7 +95,7 @@ namespace Dormouse.Syrilio.World
 			body.IsStatic = true;
 			body.Position = new JVector(position.X, position.Y, position.Z);
 			// The terrain mesh itself becomes the tag handed back by Collide and ray hits.
-			body.Tag = plane;
+			body.Tag = terrainMesh;
 			mWorld.AddBody(body);
 		}
 
@@ -108,12 +108,12 @@ namespace Dormouse.Syrilio.World
 			float fraction;
 
 			// Only static bodies count as hits, so this test finds terrain, not moving actors.
-			RaycastCallback Callback = (RigidBody hitBody, JVector hitNormal, float mu) =>
+			RaycastCallback callback = (RigidBody hitBody, JVector hitNormal, float mu) =>
 			{
 				return hitBody.IsStatic;
 			};
 
-			if (mCollisionSystem.Raycast(origin, velocity, Callback, out body, out normal, out fraction))
+			if (mCollisionSystem.Raycast(origin, velocity, callback, out body, out normal, out fraction))
 			{
 				// fraction is relative to the scaled velocity, so it is multiplied by length to
 				// get distance along the unit direction.
@@ -133,7 +133,7 @@ namespace Dormouse.Syrilio.World
 			JVector velocity = new JVector(ray.Direction.X, ray.Direction.Y, ray.Direction.Z) * length;
 
 			int count = hits.Count;
-			RaycastCallback Callback = (RigidBody body, JVector normal, float mu) =>
+			RaycastCallback callback = (RigidBody body, JVector normal, float mu) =>
 			{
 				Vector3 pos = ray.Position + ray.Direction * mu * length;
 				var data = new Tuple<Vector3, object>(pos, body.Tag);
@@ -146,7 +146,7 @@ namespace Dormouse.Syrilio.World
 			RigidBody outBody;
 			JVector outNormal;
 			float outFraction;
-			mCollisionSystem.Raycast(origin, velocity, Callback, out outBody, out outNormal, out outFraction);
+			mCollisionSystem.Raycast(origin, velocity, callback, out outBody, out outNormal, out outFraction);
 			return hits.Count > count;
 		}
 	}

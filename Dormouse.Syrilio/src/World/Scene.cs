@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Dormouse.Syrilio.Terrain;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace Dormouse.Syrilio.World
@@ -18,7 +19,7 @@ namespace Dormouse.Syrilio.World
 		private LightManager mLightManager;
 		private List<ComponentSystem> mRenderSystems = new List<ComponentSystem>();
 		private List<ComponentSystem> mUpdateSystems = new List<ComponentSystem>();
-		private Microsoft.Xna.Framework.Game mGame;
+		private Game mGame;
 		private Graphics.PerspectiveCamera mPerspectiveCamera = new Graphics.PerspectiveCamera();
 
 		public WorldInstance WorldInstance { get { return mWorldInstance; } }
@@ -27,21 +28,21 @@ namespace Dormouse.Syrilio.World
 		public TerrainRenderer TerrainRenderer { get { return mTerrainRenderer; } }
 		public LightManager Lights { get { return mLightManager; } }
 		public GraphicsDevice GraphicsDevice { get { return mGame.GraphicsDevice; } }
-		public Microsoft.Xna.Framework.Content.ContentManager Content { get { return mGame.Content; } }
+		public ContentManager Content { get { return mGame.Content; } }
 		public Graphics.PerspectiveCamera Camera { get { return mPerspectiveCamera; } }
 
-		public Scene(WorldInstance worldInstance, Microsoft.Xna.Framework.Game game)
+		public Scene(WorldInstance worldInstance, Game game)
 		{
 			// Error case: null world instance
 			if (worldInstance == null)
 			{
-				throw new SyrilioException<System.ArgumentNullException>("Syrilio.World.Scene.Scene", "World instance cannot be null.");
+				throw new SyrilioException<ArgumentNullException>("Syrilio.World.Scene.Scene", "World instance cannot be null.");
 			}
 
 			// Error case: null game
 			if (game == null)
 			{
-				throw new SyrilioException<System.ArgumentNullException>("Syrilio.World.Scene.Scene", "Game cannot be null.");
+				throw new SyrilioException<ArgumentNullException>("Syrilio.World.Scene.Scene", "Game cannot be null.");
 			}
 
 			mWorldInstance = worldInstance;

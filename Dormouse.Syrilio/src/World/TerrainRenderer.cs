@@ -87,19 +87,19 @@ namespace Dormouse.Syrilio.World
 
             mEffect.View = Scene.Camera.View;
             mEffect.Projection = Scene.Camera.Projection;
-            foreach (var object_ in mTerrainObjects)
+            foreach (var terrainObject in mTerrainObjects)
             {
-                mEffect.World = object_.World;
-                mEffect.Texture = object_.Texture;
-                Scene.GraphicsDevice.SetVertexBuffer(object_.VertexBuffer);
-                Scene.GraphicsDevice.Indices = object_.IndexBuffer;
+                mEffect.World = terrainObject.World;
+                mEffect.Texture = terrainObject.Texture;
+                Scene.GraphicsDevice.SetVertexBuffer(terrainObject.VertexBuffer);
+                Scene.GraphicsDevice.Indices = terrainObject.IndexBuffer;
 
                 foreach (var pass in mEffect.CurrentTechnique.Passes)
                 {
                     pass.Apply();
                     // The mesh is a triangle list, so the primitive count is the index count
                     // divided by 3, for example 300 indices give 100 triangles.
-                    Scene.GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, 0, object_.IndexBuffer.IndexCount / 3);
+                    Scene.GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList, 0, 0, terrainObject.IndexBuffer.IndexCount / 3);
                 }
             }
         }

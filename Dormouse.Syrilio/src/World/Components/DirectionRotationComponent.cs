@@ -41,10 +41,10 @@ namespace Dormouse.Syrilio.World.Components
         /// <summary>
         /// Tilt angle used when moving along Z: π/16 radians, 11.25 degrees.
         /// </summary>
-        private float mRadius = MathHelper.PiOver4 / 4;
-        public float Radius
+        private float mTilt = MathHelper.PiOver4 / 4;
+        public float Tilt
         {
-            get { return mRadius; }
+            get { return mTilt; }
         }
 
         private float mDelta = 0f;
@@ -57,7 +57,7 @@ namespace Dormouse.Syrilio.World.Components
         /// <summary>
         /// Delta gained per second; at 4, a full turn takes 0.25 s.
         /// </summary>
-        private float mRotationSpeed = 2 * 2f;
+        private float mRotationSpeed = 4f;
         public float RotationSpeed
         {
             get { return mRotationSpeed; }

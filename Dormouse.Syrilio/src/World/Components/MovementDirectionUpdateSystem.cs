@@ -29,15 +29,15 @@ namespace Dormouse.Syrilio.World.Components
             if (movement.IsMoving)
             {
                 // Only the signs matter: X picks the facing side, Z picks the tilt direction.
-                int prevSignX = (int)Math.Sign(movement.PreviousDirection.X);
-                int signX = (int)Math.Sign(movement.Direction.X);
-                int signZ = (int)Math.Sign(movement.Direction.Z);
+                int prevSignX = Math.Sign(movement.PreviousDirection.X);
+                int signX = Math.Sign(movement.Direction.X);
+                int signZ = Math.Sign(movement.Direction.Z);
                 
                 float offset = 0;
                 if (signZ < 0)
-                    offset = -rotation.Radius;
+                    offset = -rotation.Tilt;
                 else if (signZ > 0)
-                    offset = rotation.Radius;
+                    offset = rotation.Tilt;
                 else
                     offset = 0;
                 

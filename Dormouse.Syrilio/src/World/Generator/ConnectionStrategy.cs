@@ -91,10 +91,10 @@ namespace Dormouse.Syrilio.World.Generator
                 for (int s = 0; s < StepCount; ++s)
                 {
                     // The step fraction runs from 0 to 1 inclusive.
-                    float i0 = (float)s / (StepCount - 1);
+                    float t = (float)s / (StepCount - 1);
                     // The offset vector (d, d) is rotated by an angle that turns from the incoming
                     // segment's direction to the outgoing one.
-                    Vector2 p = Vector2.Transform(new Vector2(d), Quaternion.Slerp(quaternion, nextQuaternion, i0));
+                    Vector2 p = Vector2.Transform(new Vector2(d), Quaternion.Slerp(quaternion, nextQuaternion, t));
                     path.Add(p + from, false);
                 }
                 from = Anchors[i];

@@ -2,6 +2,7 @@ using Dormouse.Syrilio.Input;
 using Dormouse.Syrilio.World.Components;
 
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 
 namespace Dormouse.Syrilio.World.Puppets
 {
@@ -16,7 +17,7 @@ namespace Dormouse.Syrilio.World.Puppets
             set { mMovementStick = value; }
         }
         private IStick mMovementStick;
-        private IStick mDefaultMovementStick = new KeyboardStick(Microsoft.Xna.Framework.Input.Keys.Left, Microsoft.Xna.Framework.Input.Keys.Right, Microsoft.Xna.Framework.Input.Keys.Up, Microsoft.Xna.Framework.Input.Keys.Down)
+        private IStick mDefaultMovementStick = new KeyboardStick(Keys.Left, Keys.Right, Keys.Up, Keys.Down)
         {
             InvertedY = true
         };

@@ -41,7 +41,7 @@ namespace Dormouse.Syrilio.World.Systems
             // The angle is taken on the ground (X and Z) plane, then shifted by 45 degrees and
             // wrapped into 0 to 360.
             var angle = (float)Math.Atan2(p1.Z - p2.Z, p1.X - p2.X);
-            if (angle < 0.0f) angle += (float)(2.0 * Math.PI);
+            if (angle < 0.0f) angle += MathHelper.TwoPi;
             angle = (MathHelper.ToDegrees(angle) + 45) % 360.0f;
             float lightAlpha;
             if (light.Radius == float.PositiveInfinity || light.Power == float.PositiveInfinity)
@@ -151,9 +151,9 @@ namespace Dormouse.Syrilio.World.Systems
             var shadedColor = Vector3.One;
             var ambientColor = new Color(new Vector4(shadedColor, rightAlpha));
             var diffuseColor = new Color(new Vector4(shadedColor, leftAlpha));
-            var colorColor = new Color(shadedColor);
+            var baseColor = new Color(shadedColor);
 
-            canvas.SetColor(colorColor, ambientColor, diffuseColor);
+            canvas.SetColor(baseColor, ambientColor, diffuseColor);
         }
     }
 }

@@ -185,7 +185,7 @@ namespace Dormouse.Syrilio.World.Systems
                 // existing shape.
                 collisionShape = mScene.CollisionManager.AddCylinder(bounds.Radius, bounds.Height);
                 collisionShape.Tag = puppet;
-                collisionShape.Position = puppet.GetComponent<TransformComponent>().Translation;
+                collisionShape.Position = transform.Translation;
                 mShapes.Add(puppet, collisionShape);
             }
             else

@@ -47,16 +47,16 @@ namespace Dormouse.Syrilio.World.Systems
 
                         // XNA matrices apply left to right to row vectors: scale, then rotate,
                         // then offset within the bone.
-                        Matrix bl = scale * rotate * translate;
+                        Matrix attachmentTransform = scale * rotate * translate;
 
                         // Extract transformation
-                        Matrix trans =
+                        Matrix boneTransform =
                             new Matrix(slot.Bone.A, slot.Bone.C, 0f, 0f, 
                                        slot.Bone.B, slot.Bone.D, 0f, 0f,
                                        0f,          0f,          1f, 0f,
                                        slot.Bone.WorldX, slot.Bone.WorldY, 0f, 1f);
 
-                        Matrix finalMat = bl * trans;
+                        Matrix finalMat = attachmentTransform * boneTransform;
 
                         // Groups match by the name "root.front.<slot>"; a slot without such a
                         // group is skipped.
@@ -73,9 +73,9 @@ namespace Dormouse.Syrilio.World.Systems
                         {
                             // A half-turn about Y mirrors X, so the back group shows the same pose
                             // from behind.
-                            Matrix mt = Matrix.CreateRotationY((float)Math.PI) * finalMat;
+                            Matrix backTransform = Matrix.CreateRotationY(MathHelper.Pi) * finalMat;
 
-                            canvas.CanvasInstance.SetGroupTransform(bi.Value, mt);
+                            canvas.CanvasInstance.SetGroupTransform(bi.Value, backTransform);
                         }
                     }
                 }
