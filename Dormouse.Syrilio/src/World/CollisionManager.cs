@@ -65,9 +65,7 @@ namespace Dormouse.Syrilio.World
 			Shape shape = new CapsuleShape(height - radius * 2, radius);
 			// Offset by half the height so the shape's base sits at the owner's origin rather than
 			// its centre.
-			CollisionShape collision = new CollisionShape(mCollisionSystem, Vector3.UnitY * height / 2.0f, shape);
-
-			return collision;
+			return new CollisionShape(mCollisionSystem, Vector3.UnitY * height / 2.0f, shape);
 		}
 
 		public void AddMesh(Terrain.ITerrainMesh terrainMesh, Vector3 position)

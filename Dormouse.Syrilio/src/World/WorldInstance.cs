@@ -141,11 +141,11 @@ namespace Dormouse.Syrilio.World
         {
             // Removing an entry from the dictionary while enumerating it is allowed only because
             // the loop breaks right after. The replaced sector's ID stays in the valid set.
-            foreach (var iterator in mSectors)
+            foreach (var entry in mSectors)
             {
-                if (iterator.Key.X == x && iterator.Key.Y == y)
+                if (entry.Key.X == x && entry.Key.Y == y)
                 {
-                    mSectors.Remove(iterator.Key);
+                    mSectors.Remove(entry.Key);
                     break;
                 }
             }
